@@ -19,6 +19,7 @@ namespace digiMix18.Example {
                 byte[] last = data.getArayData(slot, data.firmware_segment[slot] - 1);
                 Console.WriteLine("slot {0}: {1} segments, last segment {2:X2} ... {3:X2}", slot, data.firmware_segment[slot], last[0], last[1023]);
             }
+            data.printMCU();
             Console.WriteLine("MCU comm files exist: " + data.isMCUCommFileExist());
         }
     }

@@ -120,7 +120,10 @@ namespace digiMix18 {
         }
 
         public void printMCU() {
-
+            Debug.WriteLine("Device_ID is " + Device_ID.ToString("X4") + ", devid1763 is " + devid1763.ToString("X4") + ", isMCU1763 " + isMCU1763());
+            for (int i = 0; i < 4; i++) {
+                Debug.WriteLine("firmware " + i + ": " + m_fileWareVer[i] + ", segments " + firmware_segment[i] + ", loaded " + firmware_loaded[i] + ", update flag " + m_updateFlag[i]);
+            }
         }
 
         public bool isMCUCommFileExist() {

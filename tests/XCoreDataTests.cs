@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using digiMix18;
 using Xunit;
@@ -83,6 +85,22 @@ namespace digiMix18.Tests {
             Assert.False(data.isMCUCommFileExist());
             data.firmware_loaded[0] = true;
             Assert.True(data.isMCUCommFileExist());
+        }
+
+        [Fact]
+        public void PrintMCUWritesDeviceIdAndSlots() {
+            XCoreData data = new XCoreData();
+            data.Device_ID = 0xABCD;
+            data.m_fileWareVer[1] = "mcu.bin";
+            data.firmware_segment[1] = 2;
+            StringWriter output = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(output);
+            Trace.Listeners.Add(listener);
+            data.printMCU();
+            Trace.Listeners.Remove(listener);
+            listener.Flush();
+            Assert.Contains("Device_ID is ABCD", output.ToString());
+            Assert.Contains("firmware 1: mcu.bin, segments 2", output.ToString());
         }
     }
 }
