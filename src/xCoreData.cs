@@ -43,8 +43,7 @@ namespace digiMix18 {
 
         #region memory section
         public void clearMemoryRead() {
-            // 99627 is 33 * 3019, the whole buffer.
-            Array.Clear(m_meoryRead, 0, 99627);
+            Array.Clear(m_meoryRead);
         }
 
         public void pushDspData_toExport(List<byte> mdata) {
@@ -68,8 +67,8 @@ namespace digiMix18 {
         }
 
         public void cxhDSP_readData() {
-            Array.Clear(dspReadStatus, 0, 322);
-            Array.Clear(m_dspRead, 0, 82432);
+            Array.Clear(dspReadStatus);
+            Array.Clear(m_dspRead);
         }
 
         /// <summary>
@@ -77,7 +76,7 @@ namespace digiMix18 {
         /// </summary>
         public bool isDsp_Recev_Finish() {
             bool isfinish = true;
-            for (int i = 0; i < 322; i++) {
+            for (int i = 0; i < dspReadStatus.Length; i++) {
                 if (dspReadStatus[i] == 0) {
                     isfinish = false;
                     break;
@@ -88,7 +87,7 @@ namespace digiMix18 {
         }
 
         public void iReciveDspFirmware_withPindex(int index) {
-            if (index >= 0 && index < 322)
+            if (index >= 0 && index < dspReadStatus.Length)
                 dspReadStatus[index] = 1;
         }
         #endregion
