@@ -109,12 +109,11 @@ namespace digiMix18 {
         }
 
         public byte[] getArayData(int flag, int index) {
-            int temp_index = index;
             if (index < 0)
-                temp_index = 0;
+                index = 0;
             byte[] nbyte = new byte[1024];
             // A negative index reads segment 0; an index past the image end throws.
-            Array.Copy(m_fileWare[flag], temp_index * 1024, nbyte, 0, 1024);
+            Array.Copy(m_fileWare[flag], index * 1024, nbyte, 0, 1024);
             return nbyte;
         }
 
