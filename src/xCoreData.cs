@@ -50,9 +50,9 @@ namespace digiMix18 {
             if (mdata.Count >= 13 + 256) {
                 // The segment number is sent as two base-100 digits, so bytes 3 and 21 give 321,
                 // written at offset 82176; 322 segments of 256 bytes fill the buffer.
-                int temp = mdata[11] * 100 + mdata[12];
-                if (temp * 256 + 256 <= m_dspRead.Length)
-                    mdata.CopyTo(13, m_dspRead, temp * 256, 256);
+                int segment = mdata[11] * 100 + mdata[12];
+                if (segment * 256 + 256 <= m_dspRead.Length)
+                    mdata.CopyTo(13, m_dspRead, segment * 256, 256);
             }
         }
 
